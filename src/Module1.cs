@@ -112,8 +112,6 @@ internal partial class Module1
 			ftp.connected = false;
 			return true;
 		}
-		// If closing fails, the connection is still treated as open.
-		ftp.connected = true;
 		return false;
 	}
 

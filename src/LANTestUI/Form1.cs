@@ -31,14 +31,12 @@ namespace LANTestUI
             XmlNode serverPath_local_FW = Config.xmlDoc.DocumentElement.SelectSingleNode("/config/server_path_local_FW");
             XmlNode serverPath_remote_FW_check = Config.xmlDoc.DocumentElement.SelectSingleNode("/config/server_path_remote_FW_check");
             XmlNode serverPath_remote_FW_path = Config.xmlDoc.DocumentElement.SelectSingleNode("/config/server_path_remote_FW_path");
-            // A carriage return is appended to every value shown, so text read back from these
-            // boxes differs from the file.
-            textBox5.Text = Convert.ToString(serverPath_remote_FW.InnerText) + "\r";
-            textBox2.Text = Convert.ToString(serverPath_local_FW.InnerText) + "\r";
-            textBox4.Text = Convert.ToString(serverPath_remote_FW_check.InnerText) + "\r";
-            textBox3.Text = Convert.ToString(serverPath_remote_FW_path.InnerText) + "\r";
-            textBox6.Text = Convert.ToString(serverUser.InnerText) + "\r";
-            textBox7.Text = Convert.ToString(serverPass.InnerText) + "\r";
+            textBox5.Text = Convert.ToString(serverPath_remote_FW.InnerText);
+            textBox2.Text = Convert.ToString(serverPath_local_FW.InnerText);
+            textBox4.Text = Convert.ToString(serverPath_remote_FW_check.InnerText);
+            textBox3.Text = Convert.ToString(serverPath_remote_FW_path.InnerText);
+            textBox6.Text = Convert.ToString(serverUser.InnerText);
+            textBox7.Text = Convert.ToString(serverPass.InnerText);
         }
 
         private void textBox5_TextChanged(object sender, EventArgs e)
