@@ -139,6 +139,10 @@ internal partial class Module1
 			return 0u;
 		}
 		IntPtr file = FtpOpenFileW(ftp.InternetCache, remoteFile, GENERIC_READ, 0u, IntPtr.Zero);
+		if (file == IntPtr.Zero)
+		{
+			return 0u;
+		}
 		// With no high-word pointer, only the low 32 bits of the size are returned.
 		uint size = FtpGetFileSize(file, IntPtr.Zero);
 		InternetCloseHandle(file);

@@ -109,6 +109,7 @@ namespace LANTestUI.Tests
             Assert.Equal(4882u, GetRemoteFileSize(ref ftp, "size.bin", FTP_SIZE_TYPE.KB));
             Assert.Equal(4u, GetRemoteFileSize(ref ftp, "size.bin", FTP_SIZE_TYPE.MB));
             Assert.Equal(0u, GetRemoteFileSize(ref ftp, "size.bin", FTP_SIZE_TYPE.GB));
+            Assert.Equal(0u, GetRemoteFileSize(ref ftp, "missing.bin", FTP_SIZE_TYPE.Byte));
         }
 
         [Fact]
