@@ -72,7 +72,7 @@ static struct curl_slist *append(struct curl_slist *list, const char *verb, cons
 	return list;
 }
 
-/* Sends the commands in the login folder; fails when the server refuses one. */
+/* Sends the commands (none: only logs in) in the login folder; fails when the server refuses one. */
 static int command(Handle *c, struct curl_slist *list)
 {
 	CURL *curl = request(c, NULL);
@@ -114,8 +114,7 @@ void *InternetConnectW(void *session, const WCHAR *server, uint16_t port, const 
 	c->passive = (flags & 0x08000000u) != 0;
 	c->curl = curl_easy_init();
 	c->open = 1;
-	curl_easy_setopt(request(c, NULL), CURLOPT_NOBODY, 1L);
-	if (curl_easy_perform(c->curl) == CURLE_OK)
+	if (command(c, NULL))
 		return c;
 	InternetCloseHandle(c);
 	return NULL;
