@@ -44,7 +44,7 @@ internal partial class Module1
 	private static extern bool FtpRenameFileW(IntPtr hConnect, string lpszExisting, string lpszNew);
 
 	/// <summary>
-	/// The session handle comes from InternetOpenW and InternetCache holds the FTP connection
+	/// The session handle comes from InternetOpenW and connection holds the FTP connection
 	/// handle. Every helper takes this struct by ref so that handle and flag changes reach the
 	/// caller's copy.
 	/// </summary>
@@ -52,7 +52,7 @@ internal partial class Module1
 	{
 		public IntPtr handle;
 
-		public IntPtr InternetCache;
+		public IntPtr connection;
 
 		public bool connected;
 	}
@@ -99,15 +99,15 @@ internal partial class Module1
 	{
 		// Passive mode sets INTERNET_FLAG_PASSIVE; otherwise no flags are passed.
 		uint flags = passive ? INTERNET_FLAG_PASSIVE : 0u;
-		ftp.InternetCache = InternetConnectW(ftp.handle, host, port, username, password, INTERNET_SERVICE_FTP, flags, IntPtr.Zero);
+		ftp.connection = InternetConnectW(ftp.handle, host, port, username, password, INTERNET_SERVICE_FTP, flags, IntPtr.Zero);
 		// The flag is true only when WinInet returned a non-zero connection handle.
-		ftp.connected = ftp.InternetCache != IntPtr.Zero;
+		ftp.connected = ftp.connection != IntPtr.Zero;
 		return ftp.connected;
 	}
 
 	internal static bool Disconnect(ref myFTP ftp)
 	{
-		if (InternetCloseHandle(ftp.InternetCache))
+		if (InternetCloseHandle(ftp.connection))
 		{
 			ftp.connected = false;
 			return true;
@@ -123,12 +123,12 @@ internal partial class Module1
 	internal static bool GetFile(ref myFTP ftp, string remoteFile, string localFile, bool overwrite)
 	{
 		// WinInet expects a fail-if-exists flag, so overwrite is inverted here.
-		return FtpGetFileW(ftp.InternetCache, remoteFile, localFile, !overwrite, FILE_ATTRIBUTE_NORMAL, 0u, IntPtr.Zero);
+		return FtpGetFileW(ftp.connection, remoteFile, localFile, !overwrite, FILE_ATTRIBUTE_NORMAL, 0u, IntPtr.Zero);
 	}
 
 	internal static bool PutFile(ref myFTP ftp, string localFile, string remoteFile)
 	{
-		return FtpPutFileW(ftp.InternetCache, localFile, remoteFile, 0u, IntPtr.Zero);
+		return FtpPutFileW(ftp.connection, localFile, remoteFile, 0u, IntPtr.Zero);
 	}
 
 	internal static uint GetRemoteFileSize(ref myFTP ftp, string remoteFile, FTP_SIZE_TYPE type)
@@ -138,7 +138,7 @@ internal partial class Module1
 		{
 			return 0u;
 		}
-		IntPtr file = FtpOpenFileW(ftp.InternetCache, remoteFile, GENERIC_READ, 0u, IntPtr.Zero);
+		IntPtr file = FtpOpenFileW(ftp.connection, remoteFile, GENERIC_READ, 0u, IntPtr.Zero);
 		if (file == IntPtr.Zero)
 		{
 			return 0u;
@@ -162,21 +162,21 @@ internal partial class Module1
 
 	internal static bool CreateRemoteDirectory(ref myFTP ftp, string remoteDir)
 	{
-		return FtpCreateDirectoryW(ftp.InternetCache, remoteDir);
+		return FtpCreateDirectoryW(ftp.connection, remoteDir);
 	}
 
 	internal static bool DeleteRemoteFile(ref myFTP ftp, string remoteFile)
 	{
-		return FtpDeleteFileW(ftp.InternetCache, remoteFile);
+		return FtpDeleteFileW(ftp.connection, remoteFile);
 	}
 
 	internal static bool RemoveRemoteDirectory(ref myFTP ftp, string remoteDir)
 	{
-		return FtpRemoveDirectoryW(ftp.InternetCache, remoteDir);
+		return FtpRemoveDirectoryW(ftp.connection, remoteDir);
 	}
 
 	internal static bool RenameRemoteFile(ref myFTP ftp, string remoteFile, string newFile)
 	{
-		return FtpRenameFileW(ftp.InternetCache, remoteFile, newFile);
+		return FtpRenameFileW(ftp.connection, remoteFile, newFile);
 	}
 }
