@@ -31,12 +31,12 @@ namespace LANTestUI
             XmlNode serverPath_local_FW = Config.xmlDoc.DocumentElement.SelectSingleNode("/config/server_path_local_FW");
             XmlNode serverPath_remote_FW_check = Config.xmlDoc.DocumentElement.SelectSingleNode("/config/server_path_remote_FW_check");
             XmlNode serverPath_remote_FW_path = Config.xmlDoc.DocumentElement.SelectSingleNode("/config/server_path_remote_FW_path");
-            textBox5.Text = Convert.ToString(serverPath_remote_FW.InnerText);
-            textBox2.Text = Convert.ToString(serverPath_local_FW.InnerText);
-            textBox4.Text = Convert.ToString(serverPath_remote_FW_check.InnerText);
-            textBox3.Text = Convert.ToString(serverPath_remote_FW_path.InnerText);
-            textBox6.Text = Convert.ToString(serverUser.InnerText);
-            textBox7.Text = Convert.ToString(serverPass.InnerText);
+            textBox5.Text = serverPath_remote_FW.InnerText;
+            textBox2.Text = serverPath_local_FW.InnerText;
+            textBox4.Text = serverPath_remote_FW_check.InnerText;
+            textBox3.Text = serverPath_remote_FW_path.InnerText;
+            textBox6.Text = serverUser.InnerText;
+            textBox7.Text = serverPass.InnerText;
         }
 
         private void textBox5_TextChanged(object sender, EventArgs e)
